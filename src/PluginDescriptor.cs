@@ -101,11 +101,11 @@ namespace CatChecker.PluginLibrary
 
         /// <summary>
         /// The handle returned is a string GUID, and removeDetailListener expects the same value
-        /// back. The cast throws if the plugin is not a PluginDescriptor.
+        /// back.
         /// </summary>
         public object registerDetailListener(IPlugin plugin, IDetailChange listener)
         {
-            PluginDescriptor source = ((PluginDescriptor)plugin);
+            PluginDescriptor source = find(plugin);
             if (source == null) return null;
 
             return source.registerDetailListener(listener);
@@ -142,7 +142,7 @@ namespace CatChecker.PluginLibrary
 
         public bool removeDetailListener(IPlugin plugin, object handle)
         {
-            PluginDescriptor source = ((PluginDescriptor) plugin);
+            PluginDescriptor source = find(plugin);
             if (source == null) return false;
 
             return source.removeDetailListener(Convert.ToString(handle));
@@ -162,20 +162,28 @@ namespace CatChecker.PluginLibrary
         }
 
         /// <summary>
-        /// Looks up by GUID string, which never matches the name keys used by registerStateListener
-        /// above.
+        /// Removes what registerStateListener stored on this descriptor under the source plugin's
+        /// name; the handle is not needed.
         /// </summary>
         public bool removeStateListener(IPlugin plugin, object handle)
         {
-            PluginDescriptor source = ((PluginDescriptor)plugin);
+            PluginDescriptor source = find(plugin);
             if (source == null) return false;
 
-            return source.removeStateListener(Convert.ToString(handle));
+            return removeStateListener(plugin.name);
         }
 
-        private bool removeStateListener(string guid)
+        private bool removeStateListener(string name)
         {
-            return m_stateListenerMap.Remove(guid);
+            return m_stateListenerMap.Remove(name);
+        }
+
+        private PluginDescriptor find(IPlugin plugin)
+        {
+            PluginDescriptor source = null;
+            if (plugin != null) m_pluginMap.TryGetValue(plugin.name, out source);
+
+            return source;
         }
     }
 }

@@ -4,8 +4,6 @@ using System.IO;
 using System.Collections;
 using System.Reflection;
 
-using System.Security.Policy;
-
 using System.Windows.Forms;
 
 using CatChecker.Library;
@@ -79,11 +77,6 @@ namespace CatChecker.PluginLibrary
                     string s = Path.GetFullPath(pluginDirectory + Convert.ToString(ht["assemblyName"]).ToLower() + ".dll");
                     try
                     {
-                        // This evidence is built but never handed to the load call below, so it
-                        // has no effect on how the assembly is loaded.
-                        Evidence evidence = new Evidence();
-                        evidence.AddHostEvidence(new Zone(System.Security.SecurityZone.Intranet));
-
                         descriptor.m_assembly = System.Reflection.Assembly.UnsafeLoadFrom(s);
 
                         if (descriptor.m_assembly == null)
