@@ -120,23 +120,18 @@ namespace CatChecker.PluginLibrary
         }
 
         /// <summary>
-        /// Keyed by the source plugin's name and stored on this descriptor, so only one listener is
-        /// kept per source; later ones are ignored. Returns a bool, not a GUID handle.
+        /// Stored on the source plugin's descriptor; the handle returned is a string GUID, and
+        /// removeStateListener expects the same value back.
         /// </summary>
         public object registerStateListener(IPlugin plugin, IStateChange listener)
         {
-            IPlugin src = plugin;
+            PluginDescriptor src = find(plugin);
             if (src == null)
             {
                 return false;
             }
 
-            if (! m_stateListenerMap.ContainsKey(src.name))
-            {
-                m_stateListenerMap.Add(src.name, listener);
-            }
-
-            return true;
+            return src.registerStateListener(listener);
         }
         
 
@@ -161,21 +156,17 @@ namespace CatChecker.PluginLibrary
             return guid;
         }
 
-        /// <summary>
-        /// Removes what registerStateListener stored on this descriptor under the source plugin's
-        /// name; the handle is not needed.
-        /// </summary>
         public bool removeStateListener(IPlugin plugin, object handle)
         {
             PluginDescriptor source = find(plugin);
             if (source == null) return false;
 
-            return removeStateListener(plugin.name);
+            return source.removeStateListener(Convert.ToString(handle));
         }
 
-        private bool removeStateListener(string name)
+        private bool removeStateListener(string guid)
         {
-            return m_stateListenerMap.Remove(name);
+            return m_stateListenerMap.Remove(guid);
         }
 
         private PluginDescriptor find(IPlugin plugin)

@@ -121,7 +121,20 @@ namespace CatChecker.PluginLibrary
                     // file name is lowercased.
                     string entryPoints = "CatChecker.Plugin" + Convert.ToString(ht["assemblyName"]) + ".Plugin";
 
-                    foreach(Type type in descriptor.m_assembly.GetExportedTypes())
+                    Type[] types;
+                    try
+                    {
+                        types = descriptor.m_assembly.GetExportedTypes();
+                    }
+                    catch (Exception exc)
+                    {
+                        MessageBox.Show("Typen konnten nicht geladen werden" + Environment.NewLine + Environment.NewLine
+                                        + "\"" + s + "\"" + Environment.NewLine + Environment.NewLine + exc.Message, "Dll Lade Fehler",
+                                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        continue;
+                    }
+
+                    foreach(Type type in types)
                     {
                         if(type.FullName == entryPoints)
                         {

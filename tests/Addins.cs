@@ -73,18 +73,25 @@ namespace CatChecker.PluginLibrary.Tests
             build("Twin",  "Alpha", false);
             build("Broken", "Broken", true);
             File.WriteAllText(s_folder + "garbage.dll", "no assembly");
+            // an add-in whose exported class derives from a DLL missing from the plug-in folder
+            string dep = Path.GetTempPath() + "dep" + Guid.NewGuid().ToString("N") + ".dll";
+            compile(dep, "public class Dep { }");
+            compile(s_folder + "orphan.dll", "namespace CatChecker.PluginOrphan { public class Plugin : Dep { } }", dep);
             return s_folder;
         }
 
         private static void build(string assemblyName, string name, bool throws)
         {
-            CompilerParameters p = new CompilerParameters(new string[] {
-                typeof(IPlugin).Assembly.Location, typeof(TestPlugin).Assembly.Location, "System.Windows.Forms.dll" },
-                s_folder + assemblyName.ToLower() + ".dll");
             string code = "namespace CatChecker.Plugin" + assemblyName + " { public class Plugin : " + typeof(TestPlugin).FullName
                         + " { public Plugin() : base(\"" + name + "\", " + (throws ? "true" : "false") + ") { } } }";
-            CompilerResults r = new CSharpCodeProvider().CompileAssemblyFromSource(p, code);
-            Assert.False(r.Errors.HasErrors, assemblyName);
+            compile(s_folder + assemblyName.ToLower() + ".dll", code,
+                    typeof(IPlugin).Assembly.Location, typeof(TestPlugin).Assembly.Location, "System.Windows.Forms.dll");
+        }
+
+        private static void compile(string path, string code, params string[] references)
+        {
+            CompilerResults r = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters(references, path), code);
+            Assert.False(r.Errors.HasErrors, path);
         }
 
         /// <summary>

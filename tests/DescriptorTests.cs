@@ -35,7 +35,7 @@ namespace CatChecker.PluginLibrary.Tests
         {
             Recorder recorder = new Recorder();
             m_alpha.callback.registerStateListener(m_alpha, new Thrower());
-            m_alpha.callback.registerStateListener(m_beta, recorder);
+            m_beta.callback.registerStateListener(m_alpha, recorder);
 
             m_alpha.callback.setState(StateViewer.state.VIEW_GREEN);
             m_alpha.callback.setState(StateViewer.state.VIEW_GREEN);
@@ -80,21 +80,24 @@ namespace CatChecker.PluginLibrary.Tests
         }
 
         [Fact]
-        public void stateListenerIsKeptOncePerSourceAndRemoved()
+        public void stateListenerOnAnotherAddin()
         {
             Recorder first  = new Recorder();
             Recorder second = new Recorder();
-            m_alpha.callback.registerStateListener(m_beta, first);
+            object handle = m_alpha.callback.registerStateListener(m_beta, first);
             m_alpha.callback.registerStateListener(m_beta, second);
 
-            m_alpha.callback.setState(StateViewer.state.VIEW_YELLOW);
-            Assert.Single(first.calls);
-            Assert.Empty(second.calls);
-
-            Assert.True(m_alpha.callback.removeStateListener(m_beta, null));
+            m_beta.callback.setState(StateViewer.state.VIEW_YELLOW);
             m_alpha.callback.setState(StateViewer.state.VIEW_GREEN);
             Assert.Single(first.calls);
-            Assert.False(m_alpha.callback.removeStateListener(null, null));
+            Assert.Single(second.calls);
+
+            Assert.False(m_alpha.callback.removeStateListener(m_beta, "no handle"));
+            Assert.True(m_alpha.callback.removeStateListener(m_beta, handle));
+            m_beta.callback.setState(StateViewer.state.VIEW_GREEN);
+            Assert.Single(first.calls);
+            Assert.Equal(2, second.calls.Count);
+            Assert.False(m_alpha.callback.removeStateListener(null, handle));
         }
     }
 }

@@ -37,6 +37,7 @@ namespace CatChecker.PluginLibrary.Tests
             string[][] cases = {
                 new string[] { "Missing", load },       // no DLL
                 new string[] { "Garbage", load },       // no assembly
+                new string[] { "Orphan",  load },       // a dependency is missing
                 new string[] { "Twin",    load },       // a second add-in named Alpha
                 new string[] { "Broken",  start },      // Start throws
             };
