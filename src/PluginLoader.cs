@@ -40,10 +40,10 @@ namespace CatChecker.PluginLibrary
             set { _pluginInstances = value; }
         }
 
-        private LoginItem str_loginItem;
+        private LoginItem _loginItem;
         public LoginItem loginItem
         {
-            set { str_loginItem = value; }
+            set { _loginItem = value; }
         }
 
 
@@ -74,15 +74,15 @@ namespace CatChecker.PluginLibrary
                     // The file name is the directory string joined directly to the lowercased
                     // assemblyName plus ".dll", so pluginDirectory needs a trailing separator; the
                     // default base directory already ends with one.
-                    string s = Path.GetFullPath(pluginDirectory + Convert.ToString(ht["assemblyName"]).ToLower() + ".dll");
+                    string dllPath = Path.GetFullPath(pluginDirectory + Convert.ToString(ht["assemblyName"]).ToLower() + ".dll");
                     try
                     {
-                        descriptor.m_assembly = System.Reflection.Assembly.UnsafeLoadFrom(s);
+                        descriptor.m_assembly = System.Reflection.Assembly.UnsafeLoadFrom(dllPath);
 
                         if (descriptor.m_assembly == null)
                         {
                             MessageBox.Show("Assembly konnte nicht geladen werden" + Environment.NewLine + Environment.NewLine
-                                + "\"" + s + "\"", "Dll Lade Fehler",
+                                + "\"" + dllPath + "\"", "Dll Lade Fehler",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             continue;
                         }
@@ -90,28 +90,28 @@ namespace CatChecker.PluginLibrary
                     catch (System.ArgumentException)
                     {
                         MessageBox.Show("Fehlerhaftes Argument für DLL Dateiname" + Environment.NewLine + Environment.NewLine
-                                        + "\"" + s + "\"", "Dll Lade Fehler",
+                                        + "\"" + dllPath + "\"", "Dll Lade Fehler",
                                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                         continue;
                     }
                     catch (System.IO.FileLoadException)
                     {
                         MessageBox.Show("DLL kann nicht geladen werden" +  Environment.NewLine + Environment.NewLine
-                                        +"\"" + s + "\"", "Dll Lade Fehler",
+                                        +"\"" + dllPath + "\"", "Dll Lade Fehler",
                                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                         continue;
                     }
                     catch (System.IO.FileNotFoundException)
                     {
                         MessageBox.Show("Datei nicht gefunden" + Environment.NewLine + Environment.NewLine
-                                        + "\"" + s + "\"", "Dll Lade Fehler",
+                                        + "\"" + dllPath + "\"", "Dll Lade Fehler",
                                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                         continue;
                     }
                     catch (System.BadImageFormatException)
                     {
                         MessageBox.Show("Fehlerhaftes Image Format" + Environment.NewLine + Environment.NewLine
-                                        + "\"" + s + "\"", "Dll Lade Fehler",
+                                        + "\"" + dllPath + "\"", "Dll Lade Fehler",
                                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                         continue;
                     }
@@ -119,7 +119,7 @@ namespace CatChecker.PluginLibrary
                     // The entry class must be public and named exactly
                     // CatChecker.Plugin<assemblyName>.Plugin with the original casing; only the
                     // file name is lowercased.
-                    string entryPoints = "CatChecker.Plugin" + Convert.ToString(ht["assemblyName"]) + ".Plugin";
+                    string entryPoint = "CatChecker.Plugin" + Convert.ToString(ht["assemblyName"]) + ".Plugin";
 
                     Type[] types;
                     try
@@ -129,24 +129,24 @@ namespace CatChecker.PluginLibrary
                     catch (Exception exc)
                     {
                         MessageBox.Show("Typen konnten nicht geladen werden" + Environment.NewLine + Environment.NewLine
-                                        + "\"" + s + "\"" + Environment.NewLine + Environment.NewLine + exc.Message, "Dll Lade Fehler",
+                                        + "\"" + dllPath + "\"" + Environment.NewLine + Environment.NewLine + exc.Message, "Dll Lade Fehler",
                                         MessageBoxButtons.OK, MessageBoxIcon.Error);
                         continue;
                     }
 
                     foreach(Type type in types)
                     {
-                        if(type.FullName == entryPoints)
+                        if(type.FullName == entryPoint)
                         {
                             try
                             {
 
-                                descriptor.m_plugin = (IPlugin)descriptor.m_assembly.CreateInstance(entryPoints);
+                                descriptor.m_plugin = (IPlugin)descriptor.m_assembly.CreateInstance(entryPoint);
 
                                 if (descriptor.m_plugin == null)
                                 {
                                     MessageBox.Show("Plugin Objekt konnte nicht geladen werden" + Environment.NewLine + Environment.NewLine
-                                        + "\"" + s + "\"", "Dll Lade Fehler",
+                                        + "\"" + dllPath + "\"", "Dll Lade Fehler",
                                                     MessageBoxButtons.OK, MessageBoxIcon.Error);
                                     // This continue only moves on to the next exported type, not
                                     // to the next configured add-in.
@@ -175,7 +175,7 @@ namespace CatChecker.PluginLibrary
                 {
                     try
                     {
-                        descriptor.m_plugin.Start(descriptor, ref _parentContainer, ref str_loginItem);
+                        descriptor.m_plugin.Start(descriptor, ref _parentContainer, ref _loginItem);
 
                         descriptor.m_plugin.initUI();
 
