@@ -71,11 +71,11 @@ namespace CatChecker.PluginLibrary
 
         public IPlugin getPlugin(string name)
         {
-            PluginDescriptor plugin;
-            m_pluginMap.TryGetValue(name, out plugin);
-            if (plugin != null)
+            PluginDescriptor descriptor;
+            m_pluginMap.TryGetValue(name, out descriptor);
+            if (descriptor != null)
             {
-                return plugin.m_plugin;
+                return descriptor.m_plugin;
             }
 
             return null;
@@ -125,13 +125,13 @@ namespace CatChecker.PluginLibrary
         /// </summary>
         public object registerStateListener(IPlugin plugin, IStateChange listener)
         {
-            PluginDescriptor src = find(plugin);
-            if (src == null)
+            PluginDescriptor source = find(plugin);
+            if (source == null)
             {
                 return false;
             }
 
-            return src.registerStateListener(listener);
+            return source.registerStateListener(listener);
         }
         
 
